@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SmartLocalization;
-using SM.UI.Scrolls;
 
 public class FreeHintsDialogBehaviour : MonoBehaviour {
 

@@ -25,7 +25,7 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
     public ProgressBar           futureTimeProgressBar;
     public Image                 timeBonusArea;
     public Text                  timeBonusText, scoreBonusText;
-    public GameStarsView         gameScoreView;
+    public GameScore             gameScoreView;
     public LivesView             livesView;
     public CylindersText         wordToFind;
     public Animator              owl;

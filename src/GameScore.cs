@@ -55,6 +55,19 @@ public class GameScore : MonoBehaviour {
         return result;
     }
 
+    /// <summary>
+    /// The inverse of GetStarsFromProgress: the percent at which the given number of stars light,
+    /// 0 for no star.
+    /// </summary>
+    public float GetProgressFromStars(int stars)
+    {
+        Image[] lines = { line1, line2, line3 };
+        if (stars <= 0)
+            return 0;
+        float width = GetComponent<RectTransform>().rect.width;
+        return lines[Mathf.Min(stars, 3) - 1].rectTransform.localPosition.x / width * 100.0f;
+    }
+
 	// Use this for initialization
 	void Start () {
 	}

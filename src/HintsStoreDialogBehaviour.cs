@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using SM.UI.Store;
-using Stores;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 

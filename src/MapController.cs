@@ -1,5 +1,4 @@
 using SmartLocalization;
-using TELTELIN.WORDERLAND.UTIL;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using SmartLocalization;
-using TELTELIN.WORDERLAND.UTIL;
 using UnityEngine;
 using UnityEngine.UI;
 

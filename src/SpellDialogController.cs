@@ -1,5 +1,5 @@
 using UnityEngine;
-using SpellBoard;
+using static SpellBoard;
 
 public class SpellDialogController : MonoBehaviour {
 
