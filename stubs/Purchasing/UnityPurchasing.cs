@@ -72,10 +72,10 @@ namespace UnityEngine.Purchasing
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
                     return;
                 }
-                InitiatePurchase(product);
+                Purchase(product);
             }
 
-            public void InitiatePurchase(Product product)
+            private void Purchase(Product product)
             {
                 Debug.Log("UnityPurchasing: purchase " + product.definition.id + (ApprovePurchases ? " approved" : " declined"));
                 if (ApprovePurchases)
