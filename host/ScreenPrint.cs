@@ -13,6 +13,9 @@ namespace Host
 	{
 		/// <summary>Scene-specific parts of the print, keyed by scene name.</summary>
 		public static readonly Dictionary<string, Func<string>> Extras = new Dictionary<string, Func<string>>();
+		/// <summary>Per scene: texts that scene's part prints its own way (the game's letter grid), left
+		/// out of the text list.</summary>
+		public static readonly Dictionary<string, Func<GameObject, bool>> Omitted = new Dictionary<string, Func<GameObject, bool>>();
 
 		public static string Print()
 		{
@@ -20,7 +23,9 @@ namespace Host
 			sb.AppendLine("scene: " + EngineDriver.ActiveScene + "  time: " + Time.time.ToString("0.00"));
 			GameObject[] shown = EngineDriver.SceneObjects().Where(go => go.activeInHierarchy).ToArray();
 			sb.AppendLine("texts:");
-			foreach (GameObject go in shown)
+			Func<GameObject, bool> omit;
+			if (EngineDriver.ActiveScene == null || !Omitted.TryGetValue(EngineDriver.ActiveScene, out omit)) omit = go => false;
+			foreach (GameObject go in shown.Where(go => !omit(go)))
 			{
 				string text = TextOf(go);
 				if (text != null && text.Trim().Length > 0)

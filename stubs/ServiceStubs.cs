@@ -7,6 +7,7 @@ namespace UnityEngine
         public static void ResetAll()
         {
             UnityEngine.Advertisements.Advertisement.Reset();
+            GoogleMobileAds.Api.InterstitialAd.Reset();
             UnityEngine.Purchasing.UnityPurchasing.Reset();
             UnityEngine.Social.Reset();
             GooglePlayGames.PlayGamesPlatform.Reset();

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): InterstitialAd and AdRequest.
-// No network: LoadAd makes the ad loaded at once; Show raises OnAdOpening then OnAdClosed.
+// No network: LoadAd makes the ad loaded at once; Show raises OnAdOpening then OnAdClosed
+// (counted in InterstitialAd.ShowCount).
 using System;
 
 namespace GoogleMobileAds.Api
@@ -23,6 +24,9 @@ namespace GoogleMobileAds.Api
         private bool loaded;
         private bool destroyed;
 
+        // Test hook: number of interstitials shown.
+        public static int ShowCount;
+
         public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
 
         public void LoadAd(AdRequest request)
@@ -41,6 +45,7 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
+            ShowCount++;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
@@ -50,5 +55,7 @@ namespace GoogleMobileAds.Api
             destroyed = true;
             loaded = false;
         }
+
+        internal static void Reset() { ShowCount = 0; }
     }
 }

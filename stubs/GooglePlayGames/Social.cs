@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Social (the social platform API backed by Google Play Games).
-// Authentication always succeeds; reported achievements are remembered in Social.ReportedAchievements.
+// Authentication always succeeds (answered at the next frame); reported achievements are remembered in Social.ReportedAchievements.
 using System;
 using System.Collections.Generic;
 
@@ -53,11 +53,15 @@ namespace UnityEngine
         {
             public bool authenticated { get { return Authenticated; } }
 
+            // The service answers later, as the real sign-in does: at the next frame.
             public void Authenticate(Action<bool> callback)
             {
-                Authenticated = true;
-                Debug.Log("Social: local user authenticated");
-                if (callback != null) callback(true);
+                EngineDriver.NextFrame(() =>
+                {
+                    Authenticated = true;
+                    Debug.Log("Social: local user authenticated");
+                    if (callback != null) callback(true);
+                });
             }
         }
     }

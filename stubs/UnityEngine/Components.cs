@@ -67,8 +67,13 @@ namespace UnityEngine
 			AnimatorState state = Find(stateName);
 			if (state == null) return;
 			foreach (StateMachineBehaviour b in state.behaviours) b.OnStateEnter(this, new AnimatorStateInfo(current), 0);
+			// An animation event may name a coroutine; the engine starts it.
 			if (state.eventMethod != null && current == stateName)
-				gameObject.SendMessage(state.eventMethod, state.eventArgument.HasValue ? (object)state.eventArgument.Value : null);
+				foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
+				{
+					object result = EngineDriver.Call(mb, state.eventMethod, state.eventArgument.HasValue ? (object)state.eventArgument.Value : null);
+					if (result is System.Collections.IEnumerator) EngineDriver.StartCoroutine(mb, (System.Collections.IEnumerator)result);
+				}
 		}
 
 		internal void Tick(float deltaTime)

@@ -21,6 +21,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static AsyncOperation pendingLoad;
 		static bool building;
+		static readonly List<KeyValuePair<int, Action>> nextFrame = new List<KeyValuePair<int, Action>>();
 
 		/// <summary>While true, new GameObjects are prefab assets: outside the scene, never run.</summary>
 		public static bool AssetMode;
@@ -36,15 +37,23 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
 
+		/// <summary>Stand-ins: an answer of an outside service, delivered in the next frame (after Start).</summary>
+		public static void NextFrame(Action answer) { nextFrame.Add(new KeyValuePair<int, Action>(Frame + 1, answer)); }
+
 		/// <summary>Empties the engine and every stand-in's state; the scene builders stay.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in objects.ToArray())
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear();
 			coroutines.Clear();
 			destroys.Clear();
 			pendingScene = null;
 			pendingLoad = null;
+			nextFrame.Clear();
 			ActiveScene = null;
 			Frame = 0;
 			AssetMode = false;
@@ -82,7 +91,7 @@ namespace UnityEngine
 			for (int i = 0; i < frames && !QuitRequested; i++) Step();
 		}
 
-		/// <summary>One frame: scene load, Start, Update, animators and coroutines, OnGUI,
+		/// <summary>One frame: scene load, Start, service answers, Update, animators and coroutines, OnGUI,
 		/// end-of-frame coroutines, destroys.</summary>
 		public static void Step()
 		{
@@ -98,6 +107,13 @@ namespace UnityEngine
 				mb.started = true;
 				object result = Call(mb, "Start", null);
 				if (result is IEnumerator) StartCoroutine(mb, (IEnumerator)result);
+			}
+			foreach (KeyValuePair<int, Action> answer in nextFrame.ToArray())
+			{
+				if (answer.Key > Frame) continue;
+				nextFrame.Remove(answer);
+				try { answer.Value(); }
+				catch (Exception e) { Debug.LogException(e); }
 			}
 			foreach (MonoBehaviour mb in Running())
 				if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update", null);
