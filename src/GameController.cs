@@ -1985,10 +1985,10 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
     }
 
     /// <summary>
-    /// This path only checks whether an ad is available. When one is, no scene load starts here.
+    /// If an ad is shown, the map scene is loaded from the ad event flag instead of here.
     /// </summary>
     private IEnumerator ActionOnLoseDialogClickContinue() {
-        if (!IsAdAvailable()) {
+        if (!ShowInterstitialIfAvailable()) {
             Debug.Log ("GameController: lose, no interstitial ad, back to the map");
             Application.LoadLevel("map");
         }
