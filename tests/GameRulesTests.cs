@@ -45,6 +45,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ASpellIsNotCastBeforeTheManaOrbIsFull()
+		{
+			Player p = Play.Level(26, () => PlayerPrefs.SetInt("spells_learned", 3));
+			foreach (Vector2 bonus in Play.BonusCells()) Play.Tap(p, bonus);
+			p.Wait(5f);
+			float mana = Play.ManaPercent(), time = Play.TimePercent();
+			Assert.True(mana < 100 && time < 95);
+			Assert.True(p.Click("Sand Clock"));
+			p.Wait(0.6f);
+			Assert.Equal(mana, Play.ManaPercent());
+			Assert.True(Play.TimePercent() < time);
+			Play.NoExceptions();
+		}
+
+		[Fact]
 		public void AWordScoresLessTheLongerItTakes()
 		{
 			// Level 4: 130.6 points over 15.6 words at 9.69 s a word; points = 8.37 × √(9.69 s / t).
