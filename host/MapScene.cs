@@ -329,7 +329,7 @@ namespace Host
 			Transform light = act.transform.Find("Light"), sound = act.transform.Find("Sound");
 			LevelBounce glow = UnityEngine.Object.FindObjectsOfType<LevelBounce>().FirstOrDefault();
 			sb.AppendLine("scenery: sky y " + parallax.backgroundSky.anchoredPosition.y.ToString("0") + ", trees y " + parallax.foregroundTrees.anchoredPosition.y.ToString("0")
-				+ ", light alpha " + light.GetComponent<Image>().canvasRenderer.GetAlpha().ToString("0.00")
+				+ ", light alpha " + light.GetComponent<Image>().canvasRenderer.alpha.ToString("0.00")
 				+ ", sound volume " + sound.GetComponent<AudioSource>().volume.ToString("0.00")
 				+ (glow != null ? ", glow on " + glow.transform.parent.name + " scale " + glow.transform.localScale.x.ToString("0.00") : ""));
 			foreach (CanvasGroup g in UnityEngine.Object.FindObjectsOfType<CanvasGroup>())

@@ -287,12 +287,12 @@ namespace Tests
 			Assert.Equal(volume, Find("Sound").GetComponent<AudioSource>().volume, 2);
 			Transform glow = Find("Points/" + current + "/Glow").transform;
 			CanvasRenderer light = Find("Light").GetComponent<Image>().canvasRenderer;
-			float scale = glow.localScale.x, alpha = light.GetAlpha();
+			float scale = glow.localScale.x, alpha = light.alpha;
 			player.Wait(0.4f);
 			Assert.NotEqual(scale, glow.localScale.x);
 			Assert.InRange(glow.localScale.x, 1f, 1.25f);
-			Assert.NotEqual(alpha, light.GetAlpha());
-			Assert.InRange(light.GetAlpha(), 0f, 1f);
+			Assert.NotEqual(alpha, light.alpha);
+			Assert.InRange(light.alpha, 0f, 1f);
 			NoExceptions();
 		}
 

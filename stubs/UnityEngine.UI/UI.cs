@@ -13,9 +13,7 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
-		public int ListenerCount { get { return listeners.Count; } }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 
 		internal UnityEvent Copy()
@@ -61,15 +59,12 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
 		public int fontSize = 14;

@@ -50,8 +50,6 @@ namespace UnityEngine
 		public void CrossFade(string stateName, float transitionDuration) { Enter(stateName); }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) ? (float)v : 0f; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(current); }
 
 		AnimatorState Find(string name) { return states.Find(s => s.name == name); }
@@ -110,7 +108,6 @@ namespace UnityEngine
 			playing = true;
 			Debug.Log("Sound: " + (clip != null ? clip.name : name) + (loop ? " (loop)" : ""));
 		}
-		public void Stop() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { Debug.Log("Sound: " + (clip != null ? clip.name : "(none)")); }
 	}
@@ -123,7 +120,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing; } }
 		public void Emit(int count) { emitted += count; }
 		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
 		public void Clear() { emitted = 0; }
 	}
 
@@ -136,7 +132,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public float orthographicSize = 5f;
 		public static Camera main
 		{
 			get
@@ -148,26 +143,22 @@ namespace UnityEngine
 			}
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
 	}
 
 	public class Canvas : Behaviour
 	{
 		public RenderMode renderMode;
 		public float scaleFactor = 1f;
-		public Camera worldCamera;
 	}
 
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true;
 	}
 
 	public class CanvasRenderer : Component
 	{
 		public float alpha = 1f;
 		public void SetAlpha(float value) { alpha = value; }
-		public float GetAlpha() { return alpha; }
 	}
 }

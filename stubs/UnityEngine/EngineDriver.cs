@@ -310,24 +310,11 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, root = routine };
+			Coroutine co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Advance(co);
 			return co;
-		}
-
-		internal static IEnumerator InvokeLater(MonoBehaviour owner, string method, float time)
-		{
-			yield return new WaitForSeconds(time);
-			Call(owner, method, null);
-		}
-
-		internal static void StopCoroutines(MonoBehaviour owner, object which)
-		{
-			foreach (Coroutine co in coroutines)
-				if (co.owner == owner && (which == null || co.root == which || (which is string && co.root.GetType().Name.Contains("<" + which + ">"))))
-					co.stopped = true;
 		}
 
 		static void Advance(Coroutine co)
@@ -421,7 +408,7 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					bool engine = t.Assembly == typeof(EngineDriver).Assembly;
 					if (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) yield return f;
 				}

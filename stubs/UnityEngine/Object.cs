@@ -36,7 +36,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) { EngineDriver.ScheduleDestroy(obj, t); }
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { EngineDriver.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -45,6 +44,13 @@ namespace UnityEngine
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			List<T> found = new List<T>();
+			foreach (GameObject go in EngineDriver.SceneObjects())
+				if (go.activeInHierarchy) found.AddRange(go.GetComponents<T>());
+			return found.ToArray();
+		}
 		public static Object FindObjectOfType(Type type)
 		{
 			foreach (GameObject go in EngineDriver.SceneObjects())
@@ -55,13 +61,6 @@ namespace UnityEngine
 				if (c != null) return c;
 			}
 			return null;
-		}
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> found = new List<T>();
-			foreach (GameObject go in EngineDriver.SceneObjects())
-				if (go.activeInHierarchy) found.AddRange(go.GetComponents<T>());
-			return found.ToArray();
 		}
 	}
 
@@ -152,29 +151,12 @@ namespace UnityEngine
 		{
 			return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
 		}
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			Collect(ownTransform, found, includeInactive);
-			return found.ToArray();
-		}
-		static void Collect<T>(Transform t, List<T> found, bool includeInactive)
-		{
-			if (!includeInactive && !t.gameObject.activeInHierarchy) return;
-			found.AddRange(t.gameObject.GetComponents<T>());
-			foreach (Transform child in t.children) Collect(child, found, includeInactive);
-		}
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in EngineDriver.SceneObjects())
 				if (go.tag == tag && go.activeInHierarchy) return go;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineDriver.SceneObjects().Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
 		}
 		public static GameObject Find(string name)
 		{
@@ -200,8 +182,6 @@ namespace UnityEngine
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
 		public bool CompareTag(string t) { return owner.tag == t; }
 	}
@@ -229,12 +209,6 @@ namespace UnityEngine
 		{
 			return EngineDriver.StartCoroutine(this, (IEnumerator)EngineDriver.Call(this, methodName, null));
 		}
-		public void StopCoroutine(IEnumerator routine) { EngineDriver.StopCoroutines(this, routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
-		public void StopCoroutine(string methodName) { EngineDriver.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { EngineDriver.StopCoroutines(this, null); }
-		public void Invoke(string methodName, float time) { StartCoroutine(EngineDriver.InvokeLater(this, methodName, time)); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	/// <summary>Runs on entering and leaving an animator state (see Animator.AddState).</summary>
@@ -250,8 +224,6 @@ namespace UnityEngine
 	{
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
-		internal string method;
 		internal bool done, stopped;
 		internal object waitFor;
 		internal float resumeAt;

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static int frameCount { get; internal set; }
-		public static float timeScale = 1f;
 	}
 
 	public static class Input
@@ -88,7 +87,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 		internal static void Clear() { values.Clear(); }
 
@@ -192,7 +190,6 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { EngineDriver.LoadScene(sceneName); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineDriver.LoadScene(sceneName); }
 	}
 }
 

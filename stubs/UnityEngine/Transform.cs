@@ -26,11 +26,9 @@ namespace UnityEngine
 		}
 		public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 		public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
-		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
 		public void Rotate(float x, float y, float z) { localEulerAngles = localEulerAngles + new Vector3(x, y, z); }
 		public void Rotate(Vector3 angles) { localEulerAngles = localEulerAngles + angles; }
 		public Vector3 InverseTransformPoint(Vector3 point) { return point - position; }
-		public Vector3 TransformPoint(Vector3 point) { return point + position; }
 
 		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays)
@@ -44,9 +42,6 @@ namespace UnityEngine
 			if (worldPositionStays) position = world;
 			EngineDriver.Reparented(gameObject, wasActive, wasInScene);
 		}
-		public void SetAsLastSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Add(this); } }
-		public void SetAsFirstSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Insert(0, this); } }
-		public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
 		public void DetachChildren() { foreach (Transform child in children.ToArray()) child.SetParent(null, true); }
 		public Transform Find(string childName)
 		{
@@ -58,8 +53,6 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta;
-		public Vector2 pivot;
-		public Vector2 anchorMin, anchorMax;
 		public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
 		public Vector2 anchoredPosition
 		{
