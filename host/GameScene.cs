@@ -180,11 +180,7 @@ namespace Host
 				root.AddComponent<AudioSource>().clip = Build.Clip("unlock crystal");
 			});
 
-			PreloadImage preload = Build.Go("Preload Image", ui, 0, 0, 1080, 1920).AddComponent<PreloadImage>();
-			preload.gameObject.AddComponent<Image>();
-			preload.gameObject.AddComponent<CanvasGroup>();
-			preload.gameObject.AddComponent<Animator>();
-			preload.message = Build.Text("Message", preload.transform);
+			PreloadImage preload = BuildPreloadImage(ui, true);
 
 			GoogleAnalyticsV4 analytics = Build.Go("Google Analytics").AddComponent<GoogleAnalyticsV4>();
 			GameController game = Build.Go("Game Controller").AddComponent<GameController>();
