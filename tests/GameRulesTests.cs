@@ -28,7 +28,7 @@ namespace Tests
 			Assert.Equal(found ? "1/5" : "0/5", Play.Text("Task Progress"));
 			Assert.Equal(found ? "BROOM" : "MAGIC", Play.Target());
 			Assert.Equal(0, Play.Highlighted());
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -56,7 +56,7 @@ namespace Tests
 			p.Wait(0.6f);
 			Assert.Equal(mana, Play.ManaPercent());
 			Assert.True(Play.TimePercent() < time);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -123,7 +123,7 @@ namespace Tests
 		public void StarsComeFromLivesOrScoreAndAreSavedOnlyWhenBetter(int level, int saved, int timeOuts, float waitPerWord, int savedAfter)
 		{
 			Player p = Play.Level(level, () => PlayerPrefs.SetInt(level.ToString(), saved));
-			for (int i = 0; i < timeOuts; i++) Play.WaitUntil(p, () => Play.Lives() == 3 - (i + 1), 50f);
+			for (int i = 0; i < timeOuts; i++) Harness.WaitFor(p, () => Play.Lives() == 3 - (i + 1), 50f);
 			while (!Play.Shown("Objective Completed(Clone)"))
 			{
 				p.Wait(waitPerWord);

@@ -18,7 +18,7 @@ namespace Tests
 		public static Player Level(int level, Action setup = null, bool debug = false, RuntimePlatform platform = RuntimePlatform.Android)
 		{
 			Player p = Harness.Start(setup, platform, debug);
-			WaitUntil(p, () => Shown("Start Button"), 15f);
+			Harness.WaitFor(p, () => Shown("Start Button"), 15f);
 			GameController.levelNumber = level;
 			GamePreloadController.LoadGameScene();
 			p.Wait(3.5f);
@@ -44,7 +44,7 @@ namespace Tests
 				PlayerPrefs.SetInt(level.ToString(), 0);
 				if (setup != null) setup();
 			});
-			WaitUntil(p, () => Shown("Start Button"), 15f);
+			Harness.WaitFor(p, () => Shown("Start Button"), 15f);
 			Assert.True(p.Click("Start Button"));
 			p.Wait(3f);
 			Assert.True(p.Click(level + "/Point"));
@@ -147,13 +147,6 @@ namespace Tests
 		public static int Glowing() { return Count(h => h.glow.gameObject.activeSelf); }
 		static int Count(Func<LetterHolder, bool> which) { return Scenes.ShownCells().SelectMany(row => row).Count(which); }
 
-		/// <summary>Runs frames until the condition holds (at most the given time).</summary>
-		public static void WaitUntil(Player p, Func<bool> condition, float max)
-		{
-			for (float t = 0; t < max && !condition(); t += EngineDriver.FrameTime) p.Wait(EngineDriver.FrameTime);
-			Assert.True(condition(), p.Show());
-		}
-
 		public static void Tap(Player p, Vector2 cell)
 		{
 			Vector2 at = Centre((int)cell.x, (int)cell.y);
@@ -185,11 +178,6 @@ namespace Tests
 		/// <summary>The first number of the task progress ("found/goal").</summary>
 		public static int Progress() { return int.Parse(Text("Task Progress").Split('/')[0]); }
 
-		public static void NoExceptions()
-		{
-			string[] exceptions = EngineDriver.Errors.Where(e => e.Contains("Exception")).ToArray();
-			Assert.True(exceptions.Length == 0, string.Join("\n", exceptions));
-		}
 	}
 
 	public class GameTests
@@ -210,7 +198,7 @@ namespace Tests
 			Assert.Contains("spells shown: " + (lives ? "Sand Clock, Frost" : "none"), screen);
 			Assert.Contains("scroll: full lives", screen);
 			Assert.Equal("10", Play.Text("Glows Count"));
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -226,7 +214,7 @@ namespace Tests
 				Assert.NotEqual(word, Play.Target());
 			}
 			Assert.Equal(4, directions.Count);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -239,13 +227,13 @@ namespace Tests
 			if (bonusOnField) Play.FindTarget(p);
 			Assert.Equal(bonusOnField ? 1 : 0, Play.BonusCells().Count);
 			string word = Play.Target();
-			Play.WaitUntil(p, () => bonusOnField ? Play.BonusCells().Count == 0 : Play.Lives() < 3, 48f);
+			Harness.WaitFor(p, () => bonusOnField ? Play.BonusCells().Count == 0 : Play.Lives() < 3, 48f);
 			Assert.Equal(lives, Play.Lives());
 			if (bonusOnField)
 			{
 				p.Wait(0.6f);
 				Assert.InRange(Play.TimePercent(), 12, 15);
-				Play.NoExceptions();
+				Harness.NoExceptions();
 				return;
 			}
 			Assert.Equal(word.Length, Play.Glowing());
@@ -255,7 +243,7 @@ namespace Tests
 			Assert.DoesNotContain("scroll: full lives", p.Show());
 			Assert.NotEqual(word, Play.Target());
 			Assert.True(Play.TimePercent() > 95);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -274,12 +262,12 @@ namespace Tests
 			p.Wait(1f);
 			Assert.Contains("objective completed effect", p.Show());
 			int bonuses = Play.BonusCells().Count;
-			Play.WaitUntil(p, () => Play.ManaPercent() == 0, 5f);
+			Harness.WaitFor(p, () => Play.ManaPercent() == 0, 5f);
 			p.Wait(1f);
 			Assert.Equal(bonuses + 2, Play.BonusCells().Count);
-			Play.WaitUntil(p, () => Play.Shown("Victory Dialog(Clone)"), 20f);
+			Harness.WaitFor(p, () => Play.Shown("Victory Dialog(Clone)"), 20f);
 			Assert.Contains("victory dialog stars: 3", p.Show());
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -310,7 +298,7 @@ namespace Tests
 				Assert.True(Play.TimePercent() < 100);
 			}
 			Assert.Contains(Analytics.LoggedEvents, e => e.eventName == "spell");
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -325,7 +313,7 @@ namespace Tests
 			Assert.Equal(progress, Play.Text("Task Progress"));
 			Assert.Equal(glowsLeft, Play.Text("Glows Count"));
 			Assert.Equal(glows > 0, word != Play.Target());
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -344,7 +332,7 @@ namespace Tests
 			Assert.NotEqual("0", Play.Text("Task Progress").Split('/')[0]);
 			p.Wait(2f);
 			Assert.True(Play.TimePercent() < 100);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -365,7 +353,7 @@ namespace Tests
 			Assert.Equal("map", scenes.Last());
 			Assert.Equal(ads, GoogleMobileAds.Api.InterstitialAd.ShowCount);
 			Assert.Equal(ads == 1, scenes.Contains("game preload"));
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -378,7 +366,7 @@ namespace Tests
 			Assert.True(p.Click("Continue"));
 			p.Wait(2f);
 			Assert.Equal("map", EngineDriver.ActiveScene);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -409,7 +397,7 @@ namespace Tests
 			Assert.True(p.Click("Exit"));
 			p.Wait(2f);
 			Assert.Equal("map", EngineDriver.ActiveScene);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -434,7 +422,7 @@ namespace Tests
 			Assert.Contains("victory dialog stars: 3", p.Show());
 			Assert.Equal(3, PlayerPrefs.GetInt("1"));
 			Assert.Equal(0, PlayerPrefs.GetInt("2", -1));
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -453,7 +441,7 @@ namespace Tests
 			Assert.Equal("1/2", Play.Text("Task Progress"));
 			p.Wait(2f);
 			Assert.True(Play.TimePercent() < held);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -466,7 +454,7 @@ namespace Tests
 			p.Wait(10f);
 			Assert.Equal(9, Play.Highlighted());
 			Assert.Equal("left", Play.FindTarget(p));
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -479,7 +467,7 @@ namespace Tests
 			Play.FindTarget(p);
 			Assert.Equal(unity, Analytics.LoggedEvents.Any(e => e.eventName == "game" && (int)e.eventData["start"] == 4));
 			Assert.Equal(google, GoogleAnalyticsV4.LoggedEvents.Any(e => e.action == "game" && e.label == "start"));
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -494,7 +482,7 @@ namespace Tests
 			Assert.Equal(100, Play.TimePercent());
 			Assert.True(p.Click("Debug Map"));
 			Assert.Equal("map", EngineDriver.ActiveScene);
-			Play.NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]

@@ -17,5 +17,21 @@ namespace Tests
 			Options options = new Options { Platform = platform, Debug = debug, Language = language, Seed = 7 };
 			return Player.Start(options, setup);
 		}
+
+		/// <summary>Runs frames until the condition holds, at most the given game time (the word
+		/// list loads on a worker thread).</summary>
+		public static void WaitFor(Player player, System.Func<bool> condition, float seconds)
+		{
+			for (float t = 0; t < seconds && !condition(); t += EngineDriver.FrameTime) player.Wait(EngineDriver.FrameTime);
+			Assert.True(condition(), player.Show());
+		}
+
+		public static void Click(Player player, string path) { Assert.True(player.Click(path), "nothing to click: " + path); }
+
+		public static void NoExceptions()
+		{
+			string[] exceptions = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(EngineDriver.Errors, e => e.Contains("Exception")));
+			Assert.True(exceptions.Length == 0, string.Join("\n", exceptions));
+		}
 	}
 }

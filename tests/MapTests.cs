@@ -37,22 +37,12 @@ namespace Tests
 				.Select(go => go.name.Replace("(Clone)", "")).ToArray();
 		}
 
-		static void WaitFor(Player player, Func<bool> condition, float seconds = 30)
-		{
-			for (float t = 0; t < seconds && !condition(); t += EngineDriver.FrameTime) player.Wait(EngineDriver.FrameTime);
-			Assert.True(condition());
-		}
-
-		static void Click(Player player, string path) { Assert.True(player.Click(path), "nothing to click: " + path); }
-
-		static void NoExceptions() { Assert.DoesNotContain(EngineDriver.Errors, e => e.Contains("Exception")); }
-
 		/// <summary>From the menu's start button to the opened map.</summary>
 		static void StartFromMenu(Player player)
 		{
-			WaitFor(player, () => Find("Start Button") != null);
-			Click(player, "Start Button");
-			WaitFor(player, () => EngineDriver.ActiveScene == "map");
+			Harness.WaitFor(player, () => Find("Start Button") != null, 30);
+			Harness.Click(player, "Start Button");
+			Harness.WaitFor(player, () => EngineDriver.ActiveScene == "map", 30);
 			player.Wait(1f);
 		}
 
@@ -89,7 +79,7 @@ namespace Tests
 			MusicPlayer.Instance.PlayGameplayMusic();
 			GamePreloadController.LoadMapScene();
 			player.Wait(0.2f);
-			WaitFor(player, () => EngineDriver.ActiveScene == "map");
+			Harness.WaitFor(player, () => EngineDriver.ActiveScene == "map", 30);
 			player.Wait(2f);
 		}
 
@@ -115,7 +105,7 @@ namespace Tests
 			Assert.Equal("4", TextAt("Top Panel/Glows Count"));
 			Assert.Equal("7", TextAt("Points/7/Point/Level Name"));
 			Assert.True(Find("Points/7/Glow").activeSelf);
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -126,7 +116,7 @@ namespace Tests
 			player.Wait(0.5f);
 			Assert.Empty(Dialogs());
 
-			Click(player, "Points/3/Point");
+			Harness.Click(player, "Points/3/Point");
 			player.Wait(0.5f);
 			Assert.Equal("Level 3", TextAt(ChooseLevel + "Title"));
 			Assert.StartsWith("Collect ", TextAt(ChooseLevel + "Task"));
@@ -136,20 +126,20 @@ namespace Tests
 			Assert.Empty(Dialogs());
 			Assert.Equal("map", EngineDriver.ActiveScene);
 
-			Click(player, "Points/8/Point");
+			Harness.Click(player, "Points/8/Point");
 			player.Wait(0.5f);
 			Assert.Matches("^Find [0-9]+ words$", TextAt(ChooseLevel + "Task"));
 			Assert.Null(Find(ChooseLevel + "Star 1"));
-			Click(player, ChooseLevel + "Close");
+			Harness.Click(player, ChooseLevel + "Close");
 			player.Wait(0.5f);
 			Assert.Empty(Dialogs());
 
-			Click(player, "Points/8/Point");
+			Harness.Click(player, "Points/8/Point");
 			player.Wait(0.5f);
-			Click(player, ChooseLevel + "Start");
+			Harness.Click(player, ChooseLevel + "Start");
 			Assert.Equal("-2", TextAt("Minus Scroll/Minus Scroll Count"));
-			NoExceptions();
-			WaitFor(player, () => EngineDriver.ActiveScene == "game", 3);
+			Harness.NoExceptions();
+			Harness.WaitFor(player, () => EngineDriver.ActiveScene == "game", 3);
 			Assert.Equal(8, GameController.levelNumber);
 		}
 
@@ -158,7 +148,7 @@ namespace Tests
 		{
 			Player player = OpenMap(() => PlayerPrefs.SetInt("scrolls_count", 0));
 			Assert.Contains("gift: hidden", player.Show());
-			Click(player, "Points/1/Point");
+			Harness.Click(player, "Points/1/Point");
 			player.Wait(1f);
 			Assert.Empty(Dialogs());
 			Assert.Contains("No Scrolls Message: You have no scrolls left.", player.Show());
@@ -166,29 +156,29 @@ namespace Tests
 			Assert.Contains(GoogleAnalyticsV4.LoggedEvents, e => e.label == "no_more_scrolls");
 			player.Wait(4f);
 			Assert.Null(TextAt("No Scrolls Message"));
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
 		public void P4_StoresOpenFromTheCountersAndTheFreePackPlaysAVideo()
 		{
 			Player player = OpenMap();
-			Click(player, "Add Scrolls");
-			Click(player, "Scrolls Store Dialog(Clone)/Pack 2");
+			Harness.Click(player, "Add Scrolls");
+			Harness.Click(player, "Scrolls Store Dialog(Clone)/Pack 2");
 			player.Wait(0.2f);
 			Assert.Empty(Dialogs());
 			Assert.Equal(12, Scrolls);
 
-			Click(player, "Add Glows");
+			Harness.Click(player, "Add Glows");
 			Assert.Contains("free pack: available", player.Show());
-			Click(player, "Hints Store Dialog(Clone)/Free Pack");
+			Harness.Click(player, "Hints Store Dialog(Clone)/Free Pack");
 			player.Wait(0.2f);
 			Assert.Equal("Free glow-worm", TextAt("Free Hints Dialog(Clone)/Title"));
-			Click(player, "Free Hints Dialog(Clone)/Yes");
+			Harness.Click(player, "Free Hints Dialog(Clone)/Yes");
 			Assert.Equal(1, Advertisement.ShowCount);
 			Assert.Equal("11", TextAt("Top Panel/Glows Count"));
 			Assert.Equal(11, Glows);
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -196,21 +186,21 @@ namespace Tests
 		{
 			Player player = OpenMap(Levels(14, 3, () => PlayerPrefs.SetInt("gift_streak_day", 3)));
 			Assert.Contains("gift: shown", player.Show());
-			Click(player, "Gift");
+			Harness.Click(player, "Gift");
 			player.Wait(0.2f);
 			Assert.Equal("4", TextAt("Daily Bonus Dialog(Clone)/Scrolls"));
 			Assert.Equal("4", TextAt("Daily Bonus Dialog(Clone)/Glows"));
 			Assert.Equal("16", TextAt("Top Panel/Scrolls Count"));
 			Assert.Equal("14", TextAt("Top Panel/Glows Count"));
 			Assert.Contains("gift: hidden", player.Show());
-			Click(player, "Daily Bonus Dialog(Clone)/OK");
+			Harness.Click(player, "Daily Bonus Dialog(Clone)/OK");
 			player.Wait(0.2f);
 			Assert.Empty(Dialogs());
 
-			Click(player, "Back");
+			Harness.Click(player, "Back");
 			StartFromMenu(player);
 			Assert.Contains("gift: hidden", player.Show());
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -220,20 +210,20 @@ namespace Tests
 		{
 			Player player = OpenMap(Levels(current, stars));
 			Assert.Contains("map: levels 51-100", player.Show());
-			Click(player, "Previous Act");
+			Harness.Click(player, "Previous Act");
 			Assert.Contains("map: levels 1-50, scrolled to -7890", player.Show());
-			Click(player, "Previous Act");
+			Harness.Click(player, "Previous Act");
 			Assert.Contains("map: levels 1-50", player.Show());
-			Click(player, "Next Act");
+			Harness.Click(player, "Next Act");
 			Assert.Contains("map: levels 51-100", player.Show());
-			Click(player, "Next Act");
+			Harness.Click(player, "Next Act");
 			Assert.Equal(message, TextAt("Next Act Dialog(Clone)/Message"));
 			Assert.Contains("map: levels 51-100", player.Show());
 			player.Wait(7f);
 			Assert.NotNull(Find("Next Act Dialog(Clone)"));
 			player.Wait(2f);
 			Assert.Null(Find("Next Act Dialog(Clone)"));
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Fact]
@@ -246,21 +236,21 @@ namespace Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("spells_learned", 0));
 			Assert.True(MusicPlayer.Instance.menuPlayer.isPlaying);
 			Assert.False(MusicPlayer.Instance.gamePlayer.isPlaying);
-			Click(player, "Spell Dialog(Clone)/OK");
+			Harness.Click(player, "Spell Dialog(Clone)/OK");
 
 			FinishLevel(player, 12, 2);
 			Assert.Contains("hat dialog: hat_wraith", player.Show());
 			Assert.True(Social.ReportedAchievements.ContainsKey("ACHIEVEMENT_ID_FLORAL_WREATH"));
-			Click(player, "Hat Dialog(Clone)/OK");
+			Harness.Click(player, "Hat Dialog(Clone)/OK");
 
 			FinishLevel(player, 6, 1);
 			Assert.Equal(new[] { "Rate Dialog" }, Dialogs());
 			Assert.Equal("13", TextAt("Top Panel/Glows Count"));
-			Click(player, "Rate Dialog(Clone)/Yes");
+			Harness.Click(player, "Rate Dialog(Clone)/Yes");
 			Assert.Contains(EngineDriver.OpenedUrls, u => u.StartsWith("market://details?id="));
 			player.Wait(0.2f);
 			Assert.Empty(Dialogs());
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -270,9 +260,9 @@ namespace Tests
 		{
 			Player player = OpenMap();
 			if (key) player.Key(KeyCode.Escape);
-			else Click(player, "Top Panel/Back");
-			WaitFor(player, () => EngineDriver.ActiveScene == "menu" && Find("Start Button") != null);
-			NoExceptions();
+			else Harness.Click(player, "Top Panel/Back");
+			Harness.WaitFor(player, () => EngineDriver.ActiveScene == "menu" && Find("Start Button") != null, 30);
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -293,7 +283,7 @@ namespace Tests
 			Assert.InRange(glow.localScale.x, 1f, 1.25f);
 			Assert.NotEqual(alpha, light.alpha);
 			Assert.InRange(light.alpha, 0f, 1f);
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		// ---- rules ----
@@ -310,7 +300,7 @@ namespace Tests
 		{
 			Player player = OpenMap(Levels(current, stars));
 			Assert.Contains("map: levels " + levels + ",", player.Show());
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 
 		[Theory]
@@ -321,9 +311,9 @@ namespace Tests
 		public void StartChargesScrollsByTaskType(int level, int charge)
 		{
 			Player player = OpenMap(Levels(8));
-			Click(player, "Points/" + level + "/Point");
+			Harness.Click(player, "Points/" + level + "/Point");
 			player.Wait(0.3f);
-			Click(player, ChooseLevel + "Start");
+			Harness.Click(player, ChooseLevel + "Start");
 			Assert.Equal(12 - charge, Scrolls);
 			Assert.Equal((12 - charge).ToString(), TextAt("Top Panel/Scrolls Count"));
 		}
@@ -374,8 +364,8 @@ namespace Tests
 		public void PaidPackAddsOnlyAnApprovedPurchase(bool approve, string counter, string pack, int scrolls, int glows)
 		{
 			Player player = OpenMap(() => UnityPurchasing.ApprovePurchases = approve);
-			Click(player, counter);
-			Click(player, pack);
+			Harness.Click(player, counter);
+			Harness.Click(player, pack);
 			Assert.Equal(scrolls.ToString(), TextAt("Top Panel/Scrolls Count"));
 			Assert.Equal(glows.ToString(), TextAt("Top Panel/Glows Count"));
 			Assert.Equal(scrolls, Scrolls);
@@ -393,16 +383,16 @@ namespace Tests
 			{
 				if (i == 2)
 				{
-					Click(player, "Top Panel/Back");
+					Harness.Click(player, "Top Panel/Back");
 					StartFromMenu(player);
 				}
-				Click(player, "Add Scrolls");
-				Click(player, "Scrolls Store Dialog(Clone)/Free Pack");
-				Click(player, "Free Hints Dialog(Clone)/Yes");
+				Harness.Click(player, "Add Scrolls");
+				Harness.Click(player, "Scrolls Store Dialog(Clone)/Free Pack");
+				Harness.Click(player, "Free Hints Dialog(Clone)/Yes");
 			}
 			Assert.Equal(12 + watched, Scrolls);
 			Advertisement.Ready = ready;
-			Click(player, "Add Glows");
+			Harness.Click(player, "Add Glows");
 			string screen = player.Show();
 			Assert.Contains("free pack: " + (dimmed ? "dimmed" : "available"), screen);
 			Assert.Equal(!dimmed, Find("Hints Store Dialog(Clone)/Free Pack").GetComponent<Button>().interactable);
@@ -423,10 +413,10 @@ namespace Tests
 			Assert.Equal(dialog == null ? new string[0] : new[] { dialog }, Dialogs());
 			GamePreloadController.LoadMapScene();
 			player.Wait(0.2f);
-			WaitFor(player, () => EngineDriver.ActiveScene == "map");
+			Harness.WaitFor(player, () => EngineDriver.ActiveScene == "map", 30);
 			player.Wait(1f);
 			Assert.Empty(Dialogs());
-			NoExceptions();
+			Harness.NoExceptions();
 		}
 	}
 }

@@ -24,17 +24,10 @@ namespace Tests
 		static string TextAt(string path) { return Shown(path) ? ScreenPrint.TextOf(Find(path)) : null; }
 		static T At<T>(string path) { return Find(path).GetComponent<T>(); }
 
-		/// <summary>Frames until the condition holds (the word list loads on a worker thread).</summary>
-		static void WaitFor(Player player, Func<bool> condition, float seconds = 60)
-		{
-			for (float t = 0; t < seconds && !condition(); t += EngineDriver.FrameTime) player.Wait(EngineDriver.FrameTime);
-			Assert.True(condition());
-		}
-
 		static Player StartToMenu(Action setup = null, RuntimePlatform platform = RuntimePlatform.Android, bool debug = false, SystemLanguage language = SystemLanguage.English)
 		{
 			Player player = Harness.Start(setup, platform, debug, language);
-			WaitFor(player, () => Shown("Start Button"));
+			Harness.WaitFor(player, () => Shown("Start Button"), 60);
 			return player;
 		}
 
@@ -55,9 +48,6 @@ namespace Tests
 			typeof(MenuController).GetField("GPGSActivated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		}
 
-		static void NoExceptions() { Assert.DoesNotContain(EngineDriver.Errors, e => e.Contains("Exception")); }
-
-		static void Click(Player player, string path) { Assert.True(player.Click(path), "nothing to click: " + path); }
 
 		// M1
 		[Fact]
@@ -103,7 +93,7 @@ namespace Tests
 			Assert.True(At<AudioSource>("Canvas").isPlaying);
 			player.Wait(1.6f);
 			Assert.False(Shown("Start Button"));
-			WaitFor(player, () => Shown("Start Button"));
+			Harness.WaitFor(player, () => Shown("Start Button"), 60);
 			Assert.True(Time.time > 5f);
 			Assert.False(Shown("Splash"));
 			Assert.True(Shown("Settings Button") && Shown("About Button") && Shown("Facebook Button") && Shown("Ghost"));
@@ -117,7 +107,7 @@ namespace Tests
 		public void StartButtonSchedulesThreeRemindersClicksAndGoesToTheMap()
 		{
 			Player player = StartToMenu();
-			string heard = Heard(() => Click(player, "Start Button"));
+			string heard = Heard(() => Harness.Click(player, "Start Button"));
 			Assert.Contains("Sound: start button click", heard);
 			Assert.Equal(new[] { 24.0, 48.0, 168.0 }, AndroidNotifications.Scheduled.Values.Select(n => n.Delay.TotalHours).OrderBy(h => h));
 			Assert.Equal("New words are waiting!", AndroidNotifications.Scheduled[1000].Title);
@@ -129,12 +119,12 @@ namespace Tests
 		public void NotificationsSwitchedOffScheduleNoReminders()
 		{
 			Player player = StartToMenu();
-			Click(player, "Settings Button");
-			Click(player, Settings + "Notifications");
-			Click(player, Settings + "OK");
+			Harness.Click(player, "Settings Button");
+			Harness.Click(player, Settings + "Notifications");
+			Harness.Click(player, Settings + "OK");
 			Assert.Equal(0, PlayerPrefs.GetInt("notifications", 1));
 			Assert.Empty(AndroidNotifications.Scheduled);
-			Click(player, "Start Button");
+			Harness.Click(player, "Start Button");
 			Assert.Empty(AndroidNotifications.Scheduled);
 			Assert.Empty(EngineDriver.Errors);
 		}
@@ -144,25 +134,25 @@ namespace Tests
 		public void SettingsSwitchTheLanguageAndReloadTheMenuInRussianAndBack()
 		{
 			Player player = StartToMenu();
-			Click(player, "Settings Button");
+			Harness.Click(player, "Settings Button");
 			Assert.Equal("English", TextAt(Settings + "Language"));
 			Assert.False(At<UnityEngine.UI.Button>(Settings + "Left").enabled);
-			Click(player, Settings + "Right");
+			Harness.Click(player, Settings + "Right");
 			Assert.Equal("Русский", TextAt(Settings + "Language"));
-			Click(player, Settings + "OK");
+			Harness.Click(player, Settings + "OK");
 			player.Wait(0.1f);
 			Assert.False(Shown("Start Button"));
-			WaitFor(player, () => Shown("Start Button"));
+			Harness.WaitFor(player, () => Shown("Start Button"), 60);
 			Assert.Equal("Играть", TextAt("Start Button/Label"));
 			Assert.Equal("RUSSIAN", PlayerPrefs.GetString("language"));
 			Assert.Contains("ВЕДЬМА", Singleton<Dictionary>.Instance.GetDictionary());
 
-			Click(player, "Settings Button");
+			Harness.Click(player, "Settings Button");
 			Assert.Equal("Русский", TextAt(Settings + "Language"));
-			Click(player, Settings + "Left");
-			Click(player, Settings + "OK");
+			Harness.Click(player, Settings + "Left");
+			Harness.Click(player, Settings + "OK");
 			player.Wait(0.1f);
-			WaitFor(player, () => Shown("Start Button"));
+			Harness.WaitFor(player, () => Shown("Start Button"), 60);
 			Assert.Equal("Play", TextAt("Start Button/Label"));
 			Assert.Contains("MAGIC", Singleton<Dictionary>.Instance.GetDictionary());
 			Assert.Empty(EngineDriver.Errors);
@@ -174,11 +164,11 @@ namespace Tests
 		public void SoundSwitchReloadsTheMenuSilentAndAtOnce()
 		{
 			Player player = StartToMenu();
-			Click(player, "Settings Button");
+			Harness.Click(player, "Settings Button");
 			Assert.True(At<CheckBox>(Settings + "Sound").IsToggled());
-			Click(player, Settings + "Sound");
+			Harness.Click(player, Settings + "Sound");
 			GooglePlayGames.PlayGamesPlatform.Activated = false;
-			Click(player, Settings + "OK");
+			Harness.Click(player, Settings + "OK");
 			player.Wait(0.1f);
 			Assert.Equal(2, Facebook.Unity.FB.ActivateAppCount);
 			Assert.False(GooglePlayGames.PlayGamesPlatform.Activated);
@@ -188,7 +178,7 @@ namespace Tests
 			Assert.False(At<AudioSource>("Canvas").enabled);
 			Assert.Single(UnityEngine.Object.FindObjectsOfType<MusicPlayer>());
 			Assert.False(MusicPlayer.Instance.sfxSource.enabled);
-			Assert.DoesNotContain("Sound:", Heard(() => Click(player, "Settings Button")));
+			Assert.DoesNotContain("Sound:", Heard(() => Harness.Click(player, "Settings Button")));
 			Assert.False(At<CheckBox>(Settings + "Sound").IsToggled());
 			Assert.Empty(EngineDriver.Errors);
 		}
@@ -198,10 +188,10 @@ namespace Tests
 		{
 			Player player = StartToMenu();
 			MenuController menu = UnityEngine.Object.FindObjectOfType<MenuController>();
-			Click(player, "Settings Button");
-			Click(player, Settings + "Privacy Policy");
+			Harness.Click(player, "Settings Button");
+			Harness.Click(player, Settings + "Privacy Policy");
 			Assert.Equal(new[] { "https://docs.example/wordgame/privacy-policy.md" }, EngineDriver.OpenedUrls);
-			Click(player, Settings + "OK");
+			Harness.Click(player, Settings + "OK");
 			player.Wait(0.1f);
 			Assert.Null(Find("Settings Dialog(Clone)"));
 			Assert.True(menu == UnityEngine.Object.FindObjectOfType<MenuController>());
@@ -218,17 +208,17 @@ namespace Tests
 			Assert.True(GooglePlayGames.PlayGamesPlatform.Activated);
 			Assert.Equal(new[] { "ACHIEVEMENT_ID_FLORAL_WREATH", "ACHIEVEMENT_ID_WITCH_HAT" }, Social.ReportedAchievements.Keys.OrderBy(k => k));
 			Assert.Equal(0, PlayerPrefs.GetInt("pending_achievement_witch_hat"));
-			Assert.Contains("Social: achievements (2)", Heard(() => Click(player, "About Button")));
+			Assert.Contains("Social: achievements (2)", Heard(() => Harness.Click(player, "About Button")));
 
-			Click(player, "Settings Button");
+			Harness.Click(player, "Settings Button");
 			Assert.Equal("Signed in to Google Play", TextAt(Settings + "Google"));
-			Click(player, Settings + "Sign Out");
+			Harness.Click(player, Settings + "Sign Out");
 			Assert.Equal("Not signed in to Google Play", TextAt(Settings + "Google"));
 			Assert.False(At<UnityEngine.UI.Button>(Settings + "Sign Out").interactable);
 			Assert.Equal(0, PlayerPrefs.GetInt("signed_in"));
-			Click(player, Settings + "OK");
+			Harness.Click(player, Settings + "OK");
 
-			Click(player, "About Button");
+			Harness.Click(player, "About Button");
 			Assert.True(Social.localUser.authenticated);
 			Assert.Equal(1, PlayerPrefs.GetInt("signed_in"));
 			Assert.Empty(EngineDriver.Errors);
@@ -258,7 +248,7 @@ namespace Tests
 			Player player = StartToMenu();
 			Assert.True(Facebook.Unity.FB.IsInitialized);
 			Assert.Equal(1, Facebook.Unity.FB.ActivateAppCount);
-			Click(player, "Facebook Button");
+			Harness.Click(player, "Facebook Button");
 			Assert.Equal(new[] { "https://social.example/wordgame/" }, EngineDriver.OpenedUrls);
 			Assert.Empty(EngineDriver.Errors);
 		}
@@ -282,21 +272,21 @@ namespace Tests
 			Assert.False(Find("Logo/Glow Worm").activeSelf);
 			Assert.Equal(0.75f, Find("Witch").transform.localScale.x, 3);
 			Assert.Equal("hat_wraith", At<UnityEngine.UI.Image>("Witch/Hat").sprite.name);
-			Click(player, "Witch/Hat");
+			Harness.Click(player, "Witch/Hat");
 			Assert.Equal("hat_witch", At<UnityEngine.UI.Image>("Witch/Hat").sprite.name);
-			Click(player, "Witch/Hat");
+			Harness.Click(player, "Witch/Hat");
 			Assert.Equal("hat_default", At<UnityEngine.UI.Image>("Witch/Hat").sprite.name);
 			Assert.Equal(0, PlayerPrefs.GetInt("hat_index", -1));
 
 			Animator eyes = At<Animator>("Witch/Eyes");
-			WaitFor(player, () => eyes.CurrentState == "Witch_EyesBlink");
+			Harness.WaitFor(player, () => eyes.CurrentState == "Witch_EyesBlink", 60);
 			Assert.Equal(1f, eyes.speed);
-			WaitFor(player, () => eyes.CurrentState == "Witch_EyesOpen");
+			Harness.WaitFor(player, () => eyes.CurrentState == "Witch_EyesOpen", 60);
 			Assert.NotEqual(1f, eyes.speed);
 
-			WaitFor(player, () => Shown("Start Button"));
+			Harness.WaitFor(player, () => Shown("Start Button"), 60);
 			Assert.True(Shown("Logo/Glow Worm"));
-			Click(player, "Tree");
+			Harness.Click(player, "Tree");
 			Assert.Equal("GhostAnimation_HiddenByTree", At<Animator>("Ghost").CurrentState);
 			Assert.Empty(EngineDriver.Errors);
 		}
@@ -305,11 +295,11 @@ namespace Tests
 		public void DesktopDebugButtonsUnlockLevelsAndSpellsThenWipeTheSaves()
 		{
 			Player player = StartToMenu(platform: RuntimePlatform.WindowsPlayer);
-			Click(player, "Debug Info Button");
+			Harness.Click(player, "Debug Info Button");
 			Assert.All(Enumerable.Range(1, 26), level => Assert.InRange(PlayerPrefs.GetInt(level.ToString()), 1, 3));
 			Assert.False(PlayerPrefs.HasKey("27"));
 			Assert.Equal(3, PlayerPrefs.GetInt("spells_learned"));
-			Click(player, "Debug Settings Button");
+			Harness.Click(player, "Debug Settings Button");
 			Assert.False(PlayerPrefs.HasKey("1") || PlayerPrefs.HasKey("spells_learned"));
 			Assert.Empty(EngineDriver.Errors);
 		}
@@ -320,9 +310,9 @@ namespace Tests
 			Player player = StartToMenu(debug: true);
 			Assert.Contains(GUI.labels, l => l.EndsWith("fps)"));
 			Assert.False(At<UnityEngine.UI.Button>("Debug Info Button").interactable);
-			Click(player, "Debug Settings Button");
+			Harness.Click(player, "Debug Settings Button");
 			Assert.Empty(GUI.labels);
-			Click(player, "Debug Settings Button");
+			Harness.Click(player, "Debug Settings Button");
 			Assert.Contains(GUI.labels, l => l.EndsWith("fps)"));
 			Assert.Empty(EngineDriver.Errors);
 		}
@@ -332,12 +322,12 @@ namespace Tests
 		public void PreloadShowsItsImageThenLoadsTheMap()
 		{
 			Player player = StartToMenu();
-			Click(player, "Start Button");
-			WaitFor(player, () => EngineDriver.ActiveScene != "menu", 1f);
+			Harness.Click(player, "Start Button");
+			Harness.WaitFor(player, () => EngineDriver.ActiveScene != "menu", 1f);
 			Assert.Equal("game preload", EngineDriver.ActiveScene);
 			Assert.Equal(1f, At<CanvasGroup>("Preload Image").alpha);
 			Assert.Equal("PreloadImageVisible", At<Animator>("Preload Image").CurrentState);
-			NoExceptions();
+			Harness.NoExceptions();
 			player.Wait(0.05f);
 			Assert.Equal("map", EngineDriver.ActiveScene);
 		}
