@@ -20,10 +20,16 @@ namespace Host
 		public static GameObject Go(string name, Transform parent, float x, float y, float width, float height)
 		{
 			GameObject go = Go(name, parent);
+			Place(go, x, y, width, height);
+			return go;
+		}
+
+		/// <summary>Sets an object's place (pixels, y up, from its parent) and size.</summary>
+		public static void Place(GameObject go, float x, float y, float width, float height)
+		{
 			RectTransform rt = (RectTransform)go.transform;
 			rt.localPosition = new Vector3(x, y, 0);
 			rt.sizeDelta = new Vector2(width, height);
-			return go;
 		}
 
 		/// <summary>A child object holding one component of the given type.</summary>

@@ -122,7 +122,7 @@ namespace Host
 
 			// the start button and the round buttons
 			Button start = Build.Button("Start Button", c, menu.OnStartButtonClicked);
-			SetRect(start.gameObject, 540, 400, 500, 160);
+			Build.Place(start.gameObject, 540, 400, 500, 160);
 			AudioSource startSound = Source(start.gameObject, "start button");
 			start.gameObject.AddComponent<Animator>()
 				.AddState("StartButtonStanding")
@@ -140,10 +140,10 @@ namespace Host
 
 			// debug buttons: unlock-all is desktop only; the other one is FPS (mobile) or wipe (desktop)
 			Button debugInfo = Build.Button("Debug Info Button", c);
-			SetRect(debugInfo.gameObject, 60, 1860, 120, 120);
+			Build.Place(debugInfo.gameObject, 60, 1860, 120, 120);
 			MenuButtonsBehaviour debug = debugInfo.gameObject.AddComponent<MenuButtonsBehaviour>();
 			debugInfo.onClick.AddListener(debug.OnInfoButtonClicked);
-			SetRect(Build.Button("Debug Settings Button", c, debug.OnSettingsButtonClicked).gameObject, 1020, 1860, 120, 120);
+			Build.Place(Build.Button("Debug Settings Button", c, debug.OnSettingsButtonClicked).gameObject, 1020, 1860, 120, 120);
 
 			SettingsDialogController settings = Build.Go("Settings Dialog Controller", c).AddComponent<SettingsDialogController>();
 			settings.canvas = (RectTransform)c;
@@ -155,17 +155,10 @@ namespace Host
 			Build.Go("FPS Counter").AddComponent<FPSCounter>();
 		}
 
-		static void SetRect(GameObject go, float x, float y, float width, float height)
-		{
-			RectTransform rt = (RectTransform)go.transform;
-			rt.localPosition = new Vector3(x, y, 0);
-			rt.sizeDelta = new Vector2(width, height);
-		}
-
 		static GameObject RoundButton(string name, Transform parent, float x, UnityEngine.Events.UnityAction onClick)
 		{
 			Button b = Build.Button(name, parent, onClick);
-			SetRect(b.gameObject, x, 150, 160, 160);
+			Build.Place(b.gameObject, x, 150, 160, 160);
 			b.gameObject.AddComponent<CanvasRenderer>();
 			return b.gameObject;
 		}
@@ -214,7 +207,7 @@ namespace Host
 		{
 			return Build.Prefab("Settings Dialog", root =>
 			{
-				SetRect(root, 0, 0, 900, 1200);
+				Build.Place(root, 0, 0, 900, 1200);
 				root.AddComponent<Image>();
 				SettingsDialogBehaviour dialog = root.AddComponent<SettingsDialogBehaviour>();
 				Transform t = root.transform;
