@@ -157,7 +157,7 @@ namespace Host
 			Animator steps = tutorial.gameObject.AddComponent<Animator>();
 			steps.AddState("TutorialHidden");
 			for (int n = 1; n <= 18; n++)
-				steps.AddState("TutorialStep" + n, n == 1 ? "TutorialStep2" : null, n == 1 ? 3f : 0f, "TutorialStepStarted", n);
+				steps.AddState("TutorialStep" + n, n == 1 ? "TutorialStep2" : null, n == 1 ? 3f : 0f, "TutorialStepStarted", n == 18 ? 9 : n);
 
 			// Dialog controllers and the game's own objects.
 			RectTransform canvasRect = (RectTransform)ui;

@@ -1336,6 +1336,7 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
     /// </summary>
     private void OnLose() {
         TrackEvent("result", "lose", levelNumber);
+        PrintAndSendFoundWordsStatistics();
 
         char[] chars = Singleton<Dictionary>.Instance.GetAlphabet();
         char[] result = new char[word.Length];
@@ -1647,6 +1648,7 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
         Debug.Log("GameController: roll back, waiting");
         yield return new WaitForSeconds(1.5f);
         int openedStarsInGame = GetEarnedStarsInLevel();
+        SetLevelStars(openedStarsInGame);
         Debug.Log("GameController: roll back finished, showing victory dialog for stars = " + openedStarsInGame);
         victoryDialogController.ShowDialog(this, levelNumber, openedStarsInGame);
     }
@@ -1663,6 +1665,7 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
         int openedStarsInGame = GetEarnedStarsInLevel();
 
         TrackEvent("result", "win", levelNumber);
+        PrintAndSendFoundWordsStatistics();
         TrackEvent("balance", "stars_" + levelNumber, openedStarsInGame);
 
         SetLevelStars(openedStarsInGame);

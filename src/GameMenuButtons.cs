@@ -22,6 +22,6 @@ public class GameMenuButtons : MonoBehaviour {
 	}
 
 	public void OnTest() {
-		gameController.StartGame ();
+		GamePreloadController.LoadGameScene ();
 	}
 }

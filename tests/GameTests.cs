@@ -336,12 +336,16 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(4, "Score 131 points", 1)]
-		[InlineData(6, "Score 151 points", 0)]
-		public void G7_VictoryShowsTheStarsSavesThemAndGoesToTheMap(int level, string task, int ads)
+		[InlineData(4, "Score 131 points", 1, 0)]
+		[InlineData(6, "Score 151 points", 0, 0)]
+		[InlineData(6, "Score 151 points", 0, 1)]
+		public void G7_VictoryShowsTheStarsSavesThemAndGoesToTheMap(int level, string task, int ads, int timeOuts)
 		{
 			Player p = Play.Level(level, () => PlayerPrefs.SetInt(level.ToString(), 0));
-			Play.PlayToVictory(p);
+			// A life lost at a time-out comes back from three bonus layers after the win.
+			if (timeOuts > 0) Harness.WaitFor(p, () => Play.Lives() == 2, 50f);
+			Play.PlayToVictory(p, timeOuts > 0);
+			Assert.Equal(3 - timeOuts, Play.Lives());
 			p.Wait(10f);
 			Assert.Equal("Level " + level, Play.Text("Victory Dialog(Clone)/Title"));
 			Assert.Equal(task, Play.Text("Victory Dialog(Clone)/Task"));
@@ -441,6 +445,9 @@ namespace Tests
 			Assert.Equal("1/2", Play.Text("Task Progress"));
 			p.Wait(2f);
 			Assert.True(Play.TimePercent() < held);
+			Play.FindTarget(p);
+			Play.FindTarget(p);
+			Assert.StartsWith("Be quick!", Play.Text("Tutorial/Message"));
 			Harness.NoExceptions();
 		}
 
@@ -464,9 +471,11 @@ namespace Tests
 		public void G11_ReleaseBuildsLogGameEvents(bool debug, RuntimePlatform platform, bool unity, bool google)
 		{
 			Player p = Play.Level(4, null, debug, platform);
-			Play.FindTarget(p);
+			Play.PlayToVictory(p);
 			Assert.Equal(unity, Analytics.LoggedEvents.Any(e => e.eventName == "game" && (int)e.eventData["start"] == 4));
 			Assert.Equal(google, GoogleAnalyticsV4.LoggedEvents.Any(e => e.action == "game" && e.label == "start"));
+			foreach (string key in new[] { "total_4", "average_4" })
+				Assert.Equal(unity, Analytics.LoggedEvents.Any(e => e.eventName == "balance" && e.eventData.ContainsKey(key)));
 			Harness.NoExceptions();
 		}
 
@@ -478,8 +487,11 @@ namespace Tests
 			Assert.Equal("1/12", Play.Text("Task Progress"));
 			p.Wait(5f);
 			Assert.True(p.Click("Debug Restart"));
+			p.Wait(3.5f);
+			Assert.Equal("game", EngineDriver.ActiveScene);
 			Assert.Equal("0/12", Play.Text("Task Progress"));
-			Assert.Equal(100, Play.TimePercent());
+			Play.FindTarget(p);
+			Assert.Equal("1/12", Play.Text("Task Progress"));
 			Assert.True(p.Click("Debug Map"));
 			Assert.Equal("map", EngineDriver.ActiveScene);
 			Harness.NoExceptions();
