@@ -338,6 +338,8 @@ namespace Host
 				if (hat.hatImage.sprite != null) sb.AppendLine("hat dialog: " + hat.hatImage.sprite.name);
 			foreach (SpellDialogBehaviour spell in UnityEngine.Object.FindObjectsOfType<SpellDialogBehaviour>())
 				if (spell.spellIcon.sprite != null) sb.AppendLine("spell dialog: " + spell.spellIcon.sprite.name);
+			foreach (ChooseLevelDialogBehaviour level in UnityEngine.Object.FindObjectsOfType<ChooseLevelDialogBehaviour>())
+				sb.AppendLine("level dialog stars: " + new[] { level.star1, level.star2, level.star3 }.Count(s => s.gameObject.activeSelf));
 			return sb.ToString();
 		}
 

@@ -36,6 +36,7 @@ namespace Host
 					Console.Out.WriteLine("bad command: " + e.Message);
 				}
 			}
+			PlayerPrefs.Save();
 			return 0;
 		}
 	}

@@ -120,7 +120,7 @@ namespace Tests
 			player.Wait(0.5f);
 			Assert.Equal("Level 3", TextAt(ChooseLevel + "Title"));
 			Assert.StartsWith("Collect ", TextAt(ChooseLevel + "Task"));
-			Assert.NotNull(Find(ChooseLevel + "Star 3"));
+			Assert.Contains("level dialog stars: 3", player.Show());
 			player.Key(KeyCode.Escape);
 			player.Wait(0.5f);
 			Assert.Empty(Dialogs());

@@ -294,13 +294,18 @@ namespace Tests
 		[Fact]
 		public void DesktopDebugButtonsUnlockLevelsAndSpellsThenWipeTheSaves()
 		{
-			Player player = StartToMenu(platform: RuntimePlatform.WindowsPlayer);
+			string prefs = Path.GetTempFileName();
+			Player player = StartToMenu(() => EngineDriver.PrefsFile = prefs, RuntimePlatform.WindowsPlayer);
 			Harness.Click(player, "Debug Info Button");
 			Assert.All(Enumerable.Range(1, 26), level => Assert.InRange(PlayerPrefs.GetInt(level.ToString()), 1, 3));
 			Assert.False(PlayerPrefs.HasKey("27"));
 			Assert.Equal(3, PlayerPrefs.GetInt("spells_learned"));
 			Harness.Click(player, "Debug Settings Button");
 			Assert.False(PlayerPrefs.HasKey("1") || PlayerPrefs.HasKey("spells_learned"));
+			Assert.Contains(File.ReadAllLines(prefs), line => line.StartsWith("i\t1\t"));
+			player.Key(KeyCode.Escape);
+			Assert.DoesNotContain(File.ReadAllLines(prefs), line => line.StartsWith("i\t1\t"));
+			File.Delete(prefs);
 			Assert.Empty(EngineDriver.Errors);
 		}
 

@@ -49,7 +49,7 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage { get { return EngineDriver.Language; } }
 		public static void OpenURL(string url) { EngineDriver.OpenedUrls.Add(url); Debug.Log("OpenURL: " + url); }
-		public static void Quit() { EngineDriver.QuitRequested = true; Debug.Log("Application.Quit"); }
+		public static void Quit() { EngineDriver.QuitRequested = true; PlayerPrefs.Save(); Debug.Log("Application.Quit"); }
 		public static void LoadLevel(string name) { EngineDriver.LoadScene(name); }
 		public static AsyncOperation LoadLevelAsync(string name) { return EngineDriver.LoadScene(name); }
 	}
