@@ -680,8 +680,8 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
         var max = Mathf.Min(gameFieldLayers.Count, maxItemsToSkip);
         // Random.Range with ints excludes the upper bound. So the 10/3 defaults pick from layers 3
         // to 9 when there are enough layers. If fewer than 3 layers wait, min is greater than or
-        // equal to max and Range returns min, which can be out of range here.
-        var destLayerIndex = UnityEngine.Random.Range(minItemsToSkip, max);
+        // equal to max and Range returns min, so the index is held to the last waiting layer.
+        var destLayerIndex = Mathf.Min(UnityEngine.Random.Range(minItemsToSkip, max), gameFieldLayers.Count - 1);
         var destLayer = gameFieldLayers[destLayerIndex];
         var word = destLayer.words[0];
         var position = destLayer.wordPosition[word];
@@ -714,11 +714,12 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
         Vector2 placement = position[index];
         if ((foundWordStart.y == foundWordEnd.y && placement.y == foundWordStart.y) ||
             (foundWordStart.x == foundWordEnd.x && placement.x == foundWordStart.x)) {
-            if (index > 0) {
+            if (index > 1) {
                 index--;
             } else {
                 index++;
             }
+            placement = position[index];
         }
 
         gameField.SetBonusLetter(placement, true);
@@ -893,7 +894,7 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
             if (result[i] == 0) {
                 Debug.Log("GameController: placement has empty hole at index " + i);
                 char[] chars = Singleton<Dictionary>.Instance.GetAlphabet();
-                var randomIndex = UnityEngine.Random.Range(0, chars.Length - 1);
+                var randomIndex = UnityEngine.Random.Range(0, chars.Length);
                 result[i] = chars[randomIndex];
             }
         }
@@ -1341,7 +1342,7 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
         char[] chars = Singleton<Dictionary>.Instance.GetAlphabet();
         char[] result = new char[word.Length];
         for (int i = 0; i < result.Length; ++i) {
-            var randomIndex = UnityEngine.Random.Range(0, chars.Length - 1);
+            var randomIndex = UnityEngine.Random.Range(0, chars.Length);
             result[i] = chars[randomIndex];
         }
         List<Vector2> position = activeLayer.wordPosition[word];
@@ -1542,7 +1543,8 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
     }
 
     /// <summary>
-    /// A BONUS task never wins here. It wins only from OnBonusLetterCollected.
+    /// A BONUS task is won and processed only in OnBonusLetterCollected. Here it is only reported,
+    /// so that no next word is set after it.
     /// </summary>
     private bool CheckForVictoryConditions() {
         bool victory = false;
@@ -1550,6 +1552,8 @@ public class GameController : MonoBehaviour, Game.WordSelectionListener, SpellBo
             victory = (wordsFound >= wordsToFindCount);
         } else if (Singleton<LevelTaskManager>.Instance.GetTaskType(levelNumber) == LevelTaskManager.TaskType.SCORE) {
             victory = (score >= scorePointsTask);
+        } else {
+            return bonusLettersCollected >= earnBonusLettersTask;
         }
 
         if (victory) {

@@ -71,7 +71,7 @@ public class GameField : MonoBehaviour
         // after find the local font size that will match the current cell size
         correctedFontSize = Mathf.RoundToInt((initialFontSize / letterLocalRect) * cellHeight);
 
-        Destroy(letterHolder);
+        Destroy(letterHolder.gameObject);
     }
 
     /// <summary>
@@ -212,9 +212,9 @@ public class GameField : MonoBehaviour
             bonuses[i] = new bool[columns];
         }
 
-        for (int i = 0; i < columns; i++)
+        for (int i = 0; i < rows; i++)
         {
-            for (int j = 0; j < rows; j++)
+            for (int j = 0; j < columns; j++)
             {
                 texts[i][j].SetText(letters[i][j].ToString());
             }

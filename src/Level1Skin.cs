@@ -57,8 +57,7 @@ public class Level1Skin : LevelSkinBase
         if (canvas == null)
         {
             Debug.LogError("Scroll Skin Level 1: no canvas group in " + obj.name);
-            // On failure this deactivates the whole skin object, not just the part.
-            this.gameObject.SetActive(false);
+            obj.SetActive(false);
             yield break;
         }
 
@@ -78,9 +77,8 @@ public class Level1Skin : LevelSkinBase
 
         canvas.alpha = 0;
 
-        // Deactivates the whole skin once any single part finishes fading; all parts share the
-        // same timing, so they end together.
-        this.gameObject.SetActive(false);
+        // Each part, and the rope glow after its flash, is deactivated when its own fade ends.
+        obj.SetActive(false);
     }
 
     IEnumerator FadeInOut(GameObject obj)
@@ -90,7 +88,7 @@ public class Level1Skin : LevelSkinBase
         if (canvas == null)
         {
             Debug.LogError("Scroll Skin Level 1: no canvas group in " + obj.name);
-            this.gameObject.SetActive(false);
+            obj.SetActive(false);
             yield break;
         }
 

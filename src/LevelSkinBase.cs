@@ -22,8 +22,7 @@ public class LevelSkinBase : MonoBehaviour
         if (canvas == null)
         {
             Debug.LogError("Scroll Skin: no canvas group in " + obj.name);
-            // With no CanvasGroup this sets the skin object itself, not obj, to the final state.
-            this.gameObject.SetActive(!fadeOut);
+            obj.SetActive(!fadeOut);
             yield break;
         }
 

@@ -51,11 +51,14 @@ public class LoseDialogBehaviour: MonoBehaviour
 		}
 		
 		/// <summary>
-		/// The controller is notified at once, while the fade-out is still running.
-		/// SetGameController must be called before this.
+		/// The controller is notified at once, while the fade-out is still running; a click while
+		/// the dialog hides does nothing. SetGameController must be called before this.
 		/// </summary>
 		public void OnStartClicked ()
 		{	
+				if (hiding) {
+						return;
+				}
 				StartCoroutine ("HideDialogWithAlpha");
 				
 				gameController.OnLoseDialogClickContinue ();

@@ -39,15 +39,15 @@ public class ObjectiveController : MonoBehaviour {
         StartCoroutine(Remove());
     }
     /// <summary>
-    /// Only one overlay reference is kept, so a second call before this finishes leaves the first
-    /// overlay undestroyed.
+    /// Each call removes the overlay shown with it, even when a second one was shown meanwhile.
     /// </summary>
     public IEnumerator Remove()
     {
+        GameObject overlay = objectiveCompletedOverlay;
         yield return new WaitForSeconds(2.05f);
         gameController.OnObjectiveCompletedOverlayHidden();
-        objectiveCompletedOverlay.transform.SetParent(null);
-        Destroy(objectiveCompletedOverlay);
+        overlay.transform.SetParent(null);
+        Destroy(overlay);
     }
 
     // Update is called once per frame

@@ -81,6 +81,10 @@ public class VictoryDialogBehaviour : MonoBehaviour {
 	}
 
 	public void OnStartClicked() {
+		if (hiding) {
+			return;
+		}
+		StartCoroutine("HideDialogWithAlpha");
 		controller.OnWinDialogClickContinue();
 	}
 

@@ -35,8 +35,10 @@ namespace Tests
 		public static bool Shown(string name) { return GameObject.Find(name) != null; }
 
 		/// <summary>As a player reaches a level: menu start, the level's point on the map, Start.
-		/// The saved game has the earlier levels solved with three stars.</summary>
-		public static Player FromMap(int level, Action setup = null)
+		/// The saved game has the earlier levels solved with three stars. A menu wait, when given,
+		/// runs that long in the menu (its random numbers run on) instead of until its start button
+		/// shows.</summary>
+		public static Player FromMap(int level, Action setup = null, float menuWait = 0)
 		{
 			Player p = Harness.Start(() =>
 			{
@@ -44,6 +46,7 @@ namespace Tests
 				PlayerPrefs.SetInt(level.ToString(), 0);
 				if (setup != null) setup();
 			});
+			if (menuWait > 0) p.Wait(menuWait);
 			Harness.WaitFor(p, () => Shown("Start Button"), 15f);
 			Assert.True(p.Click("Start Button"));
 			p.Wait(3f);
@@ -249,7 +252,8 @@ namespace Tests
 		[Fact]
 		public void G4_BonusLettersCollectedByTapAndInsideAWordWinTheBonusLevel()
 		{
-			Player p = Play.Level(7);
+			// After a shorter word the next one, BLUEBERRY, would turn up on the blank cylinders.
+			Player p = Play.FromMap(7, null, 15f);
 			Play.FindTarget(p);
 			Vector2 bonus = Assert.Single(Play.BonusCells());
 			Play.Tap(p, bonus);
@@ -258,6 +262,7 @@ namespace Tests
 			Assert.Empty(Play.BonusCells());
 			for (int i = 0; i < 20 && Play.Text("Task Progress") == "1/2"; i++) Play.FindTarget(p);
 			Assert.Equal("2/2", Play.Text("Task Progress"));
+			Assert.Equal("", Play.Target());
 			Assert.Equal(40, Play.ManaPercent());
 			p.Wait(1f);
 			Assert.Contains("objective completed effect", p.Show());
