@@ -93,12 +93,12 @@ public class ChooseLevelDialogBehaviour : MonoBehaviour
 	{
 		MusicPlayer.Instance.PlayButtonClick();
 		
-        // The hiding flag stops a second fade-out from starting if the dialog is tapped twice. The
-        // start callback still runs on every click.
+        // The hiding flag stops a second fade-out and a second level start if the dialog is
+        // tapped twice.
         if (!hiding) {
         StartCoroutine("HideDialogWithAlpha");
-        }
         dialogController.OnStartClicked(levelNumber);
+        }
     }
 
     public void OnCloseClicked() 

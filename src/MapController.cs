@@ -99,10 +99,9 @@ public class MapController : MonoBehaviour {
     {
         if (GameController.levelNumber == 5)
         {
-            if (Singleton<LevelManager>.Instance.GetStarsCount(5) > 0)
+            // On a replay, a player who has already learned this spell gets no dialog.
+            if (Singleton<LevelManager>.Instance.GetStarsCount(5) > 0 && Singleton<PlayerStatsManager>.Instance.GetSpellsLearnedCount() < 1)
             {
-                // Sets the learned count to an absolute value, so replaying an earlier spell level
-                // sets it back to that level's count.
                 Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(1);
                 spellDialogController.ShowDialog(SpellBoard.Spell.TIME);
             }
@@ -111,7 +110,7 @@ public class MapController : MonoBehaviour {
 
         if (GameController.levelNumber == 27)
         {
-            if (Singleton<LevelManager>.Instance.GetStarsCount(27) > 0)
+            if (Singleton<LevelManager>.Instance.GetStarsCount(27) > 0 && Singleton<PlayerStatsManager>.Instance.GetSpellsLearnedCount() < 2)
             {
                 Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(2);
                 spellDialogController.ShowDialog(SpellBoard.Spell.FROST);
@@ -121,7 +120,7 @@ public class MapController : MonoBehaviour {
 
         if (GameController.levelNumber == 56)
         {
-            if (Singleton<LevelManager>.Instance.GetStarsCount(56) > 0)
+            if (Singleton<LevelManager>.Instance.GetStarsCount(56) > 0 && Singleton<PlayerStatsManager>.Instance.GetSpellsLearnedCount() < 3)
             {
                 Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(3);
                 spellDialogController.ShowDialog(SpellBoard.Spell.EYE);

@@ -12,7 +12,7 @@ public class MinusScrollAnimation : MonoBehaviour
     {
         scrollsCount.text = minusScrollsCount.ToString();
         Animator anim = GetComponent<Animator>();
-        anim.Play("MinusOneScrollAnimation", 0);
+        anim.Play("MinusOneScrollAnimation", 0, 0f);
     }
 
     // Use this for initialization

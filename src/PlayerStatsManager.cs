@@ -448,11 +448,12 @@ public class PlayerStatsManager : Singleton<PlayerStatsManager> {
 	/// </summary>
 	private int debugScrollsCount = START_SCROLLS_COUNT;
 
-	/// <summary>
-	/// Unlike the other setters, this one always writes to PlayerPrefs, even in the editor, where
-	/// GetScrollsCount reads debugScrollsCount instead.
-	/// </summary>
 	public void SetScrollsCount(int currentScrolls) {
+		if (Application.platform == RuntimePlatform.WindowsEditor) {
+			debugScrollsCount = currentScrolls;
+			return;
+		}
+
 		PlayerPrefs.SetInt(SCROLLS_COUNT_KEY, currentScrolls);
 		PlayerPrefs.Save ();
 	}
@@ -568,12 +569,10 @@ public class PlayerStatsManager : Singleton<PlayerStatsManager> {
 		return PlayerPrefs.GetInt(NEXT_ACT_MESSAGE_SHOWN, -1) > 0;
 	}
 
-	/// <summary>
-	/// In the editor this sets the field and also writes to PlayerPrefs.
-	/// </summary>
 	public void SetNextActMessageShown(bool shown) {
 		if (Application.platform == RuntimePlatform.WindowsEditor) {
 			nextActMessageShown = shown;
+			return;
 		}
 
 		PlayerPrefs.SetInt(NEXT_ACT_MESSAGE_SHOWN, shown ? 1 : -1);

@@ -250,6 +250,11 @@ namespace Tests
 			Assert.Contains(EngineDriver.OpenedUrls, u => u.StartsWith("market://details?id="));
 			player.Wait(0.2f);
 			Assert.Empty(Dialogs());
+
+			// A replay of a spell level teaches nothing new.
+			FinishLevel(player, 5, 3);
+			Assert.Empty(Dialogs());
+			Assert.Equal(1, PlayerPrefs.GetInt("spells_learned", 0));
 			Harness.NoExceptions();
 		}
 
