@@ -99,10 +99,9 @@ public class MapController : MonoBehaviour {
     {
         if (GameController.levelNumber == 5)
         {
-            // On a replay, a player who has already learned this spell gets no dialog.
-            if (Singleton<LevelManager>.Instance.GetStarsCount(5) > 0 && Singleton<PlayerStatsManager>.Instance.GetSpellsLearnedCount() < 1)
+            // The dialog shows only when the learned count grows, so a replay does not show it again.
+            if (Singleton<LevelManager>.Instance.GetStarsCount(5) > 0 && Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(1))
             {
-                Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(1);
                 spellDialogController.ShowDialog(SpellBoard.Spell.TIME);
             }
             return true;
@@ -110,9 +109,8 @@ public class MapController : MonoBehaviour {
 
         if (GameController.levelNumber == 27)
         {
-            if (Singleton<LevelManager>.Instance.GetStarsCount(27) > 0 && Singleton<PlayerStatsManager>.Instance.GetSpellsLearnedCount() < 2)
+            if (Singleton<LevelManager>.Instance.GetStarsCount(27) > 0 && Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(2))
             {
-                Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(2);
                 spellDialogController.ShowDialog(SpellBoard.Spell.FROST);
             }
             return true;
@@ -120,9 +118,8 @@ public class MapController : MonoBehaviour {
 
         if (GameController.levelNumber == 56)
         {
-            if (Singleton<LevelManager>.Instance.GetStarsCount(56) > 0 && Singleton<PlayerStatsManager>.Instance.GetSpellsLearnedCount() < 3)
+            if (Singleton<LevelManager>.Instance.GetStarsCount(56) > 0 && Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(3))
             {
-                Singleton<PlayerStatsManager>.Instance.SetSpellsLearnedCount(3);
                 spellDialogController.ShowDialog(SpellBoard.Spell.EYE);
             }
             return true;

@@ -539,15 +539,17 @@ public class PlayerStatsManager : Singleton<PlayerStatsManager> {
 	}
 	
 	/// <summary>
-	/// The count only grows. A value less than or equal to the stored one is ignored.
+	/// The count only grows. A value less than or equal to the stored one is ignored, and false
+	/// is returned.
 	/// </summary>
-	public void SetSpellsLearnedCount(int spellsCount) {
+	public bool SetSpellsLearnedCount(int spellsCount) {
 		if (spellsCount <= GetSpellsLearnedCount()) {
-			return;
+			return false;
 		}
 		
 		PlayerPrefs.SetInt(SPELLS_LEARNED_KEY, spellsCount);
 		PlayerPrefs.Save();
+		return true;
 	}
 	
 	public bool IsHintsTutorialPassed() {
