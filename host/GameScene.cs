@@ -385,6 +385,8 @@ namespace Host
 			string skin = Find<Level1Skin>() != null && Find<Level1Skin>().tesselRopes.activeInHierarchy ? "full lives (level 1 skin)"
 				: Find<Level4Skin>() != null && Find<Level4Skin>().parchmentLevel4.activeInHierarchy ? "burnt (level 4 skin)"
 				: Find<Level3Skin>() != null && Find<Level3Skin>().parchmentLevel3.activeInHierarchy ? "cracked (level 3 skin)" : "plain";
+			if (Find<Level1Skin>() != null && Find<Level1Skin>().ropesGlow.activeInHierarchy)
+				skin += string.Format(", rope glow alpha {0:0.00}", Find<Level1Skin>().ropesGlow.GetComponent<CanvasGroup>().alpha);
 			if (field != null) sb.AppendLine("scroll: " + skin);
 			SpellBoard spells = Find<SpellBoard>();
 			if (spells != null)

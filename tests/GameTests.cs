@@ -244,6 +244,8 @@ namespace Tests
 			Assert.Contains("fire on the time bar", p.Show());
 			p.Wait(0.7f);
 			Assert.DoesNotContain("scroll: full lives", p.Show());
+			// The rope glow flashes on after the parts have faded.
+			Assert.True(Play.Shown("Ropes Glow"));
 			Assert.NotEqual(word, Play.Target());
 			Assert.True(Play.TimePercent() > 95);
 			Harness.NoExceptions();
@@ -373,8 +375,10 @@ namespace Tests
 			Assert.Equal("Level 8", Play.Text("Lose Dialog(Clone)/Title"));
 			Assert.Equal("Find 12 words", Play.Text("Lose Dialog(Clone)/Task"));
 			Assert.True(p.Click("Continue"));
-			p.Wait(2f);
-			Assert.Equal("map", EngineDriver.ActiveScene);
+			// A second tap while the dialog fades out does nothing more.
+			p.Click("Continue");
+			Assert.Equal(new[] { "game", "game preload", "map" }, Play.ScenesDuring(p, 4f));
+			Assert.Equal(1, GoogleMobileAds.Api.InterstitialAd.ShowCount);
 			Harness.NoExceptions();
 		}
 

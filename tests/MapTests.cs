@@ -138,6 +138,9 @@ namespace Tests
 			player.Wait(0.5f);
 			Harness.Click(player, ChooseLevel + "Start");
 			Assert.Equal("-2", TextAt("Minus Scroll/Minus Scroll Count"));
+			// A second tap while the dialog fades out charges nothing more.
+			player.Click(ChooseLevel + "Start");
+			Assert.Equal(10, Scrolls);
 			Harness.NoExceptions();
 			Harness.WaitFor(player, () => EngineDriver.ActiveScene == "game", 3);
 			Assert.Equal(8, GameController.levelNumber);

@@ -291,12 +291,19 @@ namespace Tests
 			Assert.Empty(EngineDriver.Errors);
 		}
 
-		[Fact]
-		public void DesktopDebugButtonsUnlockLevelsAndSpellsThenWipeTheSaves()
+		[Theory]
+		[InlineData(RuntimePlatform.WindowsPlayer, 12)]
+		[InlineData(RuntimePlatform.WindowsEditor, 5)]   // the editor counts scrolls outside the saved game
+		public void DesktopDebugButtonsUnlockLevelsAndSpellsThenWipeTheSaves(RuntimePlatform platform, int savedScrolls)
 		{
 			string prefs = Path.GetTempFileName();
-			Player player = StartToMenu(() => EngineDriver.PrefsFile = prefs, RuntimePlatform.WindowsPlayer);
+			Player player = StartToMenu(() =>
+			{
+				EngineDriver.PrefsFile = prefs;
+				PlayerPrefs.SetInt("scrolls_count", 5);
+			}, platform);
 			Harness.Click(player, "Debug Info Button");
+			Assert.Equal(savedScrolls, PlayerPrefs.GetInt("scrolls_count"));
 			Assert.All(Enumerable.Range(1, 26), level => Assert.InRange(PlayerPrefs.GetInt(level.ToString()), 1, 3));
 			Assert.False(PlayerPrefs.HasKey("27"));
 			Assert.Equal(3, PlayerPrefs.GetInt("spells_learned"));
