@@ -382,11 +382,12 @@ namespace Host
 			LivesView lives = Find<LivesView>();
 			if (lives != null)
 				sb.AppendLine("lives: " + new[] { lives.star1, lives.star2, lives.star3 }.Count(s => s.activeSelf));
-			string skin = Find<Level1Skin>() != null && Find<Level1Skin>().tesselRopes.activeInHierarchy ? "full lives (level 1 skin)"
+			Level1Skin skin1 = Find<Level1Skin>();
+			string skin = skin1 != null && skin1.tesselRopes.activeInHierarchy ? "full lives (level 1 skin)"
 				: Find<Level4Skin>() != null && Find<Level4Skin>().parchmentLevel4.activeInHierarchy ? "burnt (level 4 skin)"
 				: Find<Level3Skin>() != null && Find<Level3Skin>().parchmentLevel3.activeInHierarchy ? "cracked (level 3 skin)" : "plain";
-			if (Find<Level1Skin>() != null && Find<Level1Skin>().ropesGlow.activeInHierarchy)
-				skin += string.Format(", rope glow alpha {0:0.00}", Find<Level1Skin>().ropesGlow.GetComponent<CanvasGroup>().alpha);
+			if (skin1 != null && skin1.ropesGlow.activeInHierarchy)
+				skin += string.Format(", rope glow alpha {0:0.00}", skin1.ropesGlow.GetComponent<CanvasGroup>().alpha);
 			if (field != null) sb.AppendLine("scroll: " + skin);
 			SpellBoard spells = Find<SpellBoard>();
 			if (spells != null)
